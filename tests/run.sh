@@ -5,7 +5,7 @@ log=$(mktemp)
 "$root/start.sh" > "$log" 2>&1 &
 site=$!
 trap 'kill $site; wait $site' EXIT
-for i in $(seq 120); do
+for i in $(seq 300); do
     curl -sf -o /dev/null http://127.0.0.1:8080/image/placeholder-600.jpg && break
     sleep 1
 done
