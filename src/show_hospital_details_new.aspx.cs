@@ -39,7 +39,7 @@ public class home_design : System.Web.UI.Page, System.Web.SessionState.IRequires
                 string aboutquery = "select aboutus,customer_support,notice,ambulance,mediclaim,Blood_bank from administrator where hid=@hid";
                 da = new SqlDataAdapter(aboutquery, con);
                 // Session["hid"] must be set before this page loads. If it is missing, ToString
-                // throws, the catch swallows the error, and the page renders with empty labels.
+                // throws and the request ends in an error.
                 da.SelectCommand.Parameters.AddWithValue("@hid", Session["hid"].ToString());
                 DataSet dsnotic = new DataSet();
                 da.Fill(dsnotic, "picupload");
@@ -251,11 +251,10 @@ public class home_design : System.Web.UI.Page, System.Web.SessionState.IRequires
                 }
            
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Any failure is discarded here, and whatever labels were already filled stay on
-                // the page.
-                ex.Message.ToString();
+                // Any failure goes on to ASP.NET's error handling, so no half-filled page is shown.
+                throw;
             }
             finally
             {

@@ -11,11 +11,12 @@ for i in $(seq 300); do
 done
 passed=0
 failed=0
-# visit NAME PATH TEXT...: opens PATH with a new cookie jar and looks for each TEXT in the page.
+# visit NAME PATH TEXT...: opens PATH with a new cookie jar and looks for each TEXT in the page,
+# which ends with "HTTP " and the status code.
 visit() {
     local name=$1 jar html
     jar=$(mktemp)
-    html=$(curl -s -L -c "$jar" -b "$jar" "http://127.0.0.1:8080/$2")
+    html=$(curl -s -L -c "$jar" -b "$jar" -w 'HTTP %{http_code}' "http://127.0.0.1:8080/$2")
     shift 2
     for text in "$@"; do
         if [[ $html != *"$text"* ]]; then
@@ -38,8 +39,7 @@ visit "hospital with empty fields" "Default.aspx?hid=2" \
     'lbl_hos_name">Green Valley Clinic<' 'lblemergency_no">Not Mentioned<' 'lblemergency_no1">Not Mentioned<' \
     'lblabout_us">Not Mentioned<' 'lblambu">Not Mentioned<' 'lbl_blood_bank">Not Mentioned<' \
     'lblmedi">No Information Found<' 'lblnotice">No Notice For Now<' 'src="image/placeholder-600.jpg" id="Image1"'
-visit "no hid in the session" "show_hospital_details_new.aspx" \
-    'lbl_hos_name"><' 'lblemergency_no"><' 'lblabout_us"><' 'lbladdress"><' 'lblambu"><' 'lblnotice"><' '<img id="Image1"'
+visit "no hid in the session" "show_hospital_details_new.aspx" 'HTTP 500'
 [ $failed = 0 ] || cat "$log"
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]
