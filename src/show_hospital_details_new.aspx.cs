@@ -29,8 +29,7 @@ public class home_design : System.Web.UI.Page, System.Web.SessionState.IRequires
         if (!IsPostBack)
         {
 
-            string a = common.connect();
-            SqlConnection con = new SqlConnection(a);
+            SqlConnection con = new SqlConnection(common.connect());
             try
             {
                 con.Open();
@@ -211,8 +210,8 @@ public class home_design : System.Web.UI.Page, System.Web.SessionState.IRequires
                 }
                 // A second query on the same table and key as the first. The name and address are
                 // also cached in the session for other pages.
-                string hosname = "select addr,hname,landmark from administrator where hid=@hid";
-                da = new SqlDataAdapter(hosname, con);
+                string hosnamequery = "select addr,hname,landmark from administrator where hid=@hid";
+                da = new SqlDataAdapter(hosnamequery, con);
                 da.SelectCommand.Parameters.AddWithValue("@hid", Session["hid"].ToString());
                 DataSet dshosname = new DataSet();
                 da.Fill(dshosname, "administrator");
